@@ -115,6 +115,7 @@ public class MLevel:MonoBehaviour{
 		Events.instance.AddListener<EVTDie>(this.ProceedDie);
 		Events.instance.AddListener<EVTTakeCurrency>(this.ProceedCurrency);
 		Events.instance.AddListener<EVTRestart>(this.ProceedRestart);
+		Events.instance.AddListener<EVTScore>(this.ProceedScore);
 	
 		StoreEvents.OnMarketPurchase += PurchaseSuccess;
 	}
@@ -132,6 +133,7 @@ public class MLevel:MonoBehaviour{
 		Events.instance.RemoveListener<EVTDie>(this.ProceedDie);
 		Events.instance.RemoveListener<EVTTakeCurrency>(this.ProceedCurrency);
 		Events.instance.RemoveListener<EVTRestart>(this.ProceedRestart);
+		Events.instance.RemoveListener<EVTScore>(this.ProceedScore);
 		
 		StoreEvents.OnMarketPurchase -= PurchaseSuccess;
 	}
@@ -335,6 +337,9 @@ public class MLevel:MonoBehaviour{
 											}
 										}
 										break;
+			case SendRequestType.SRTSelectedCharacter:
+										Events.instance.Raise(new EVTCharacter(SendType.STSend, test.selectedCharacter));
+										break;
 		}
 	}
 	
@@ -445,9 +450,9 @@ public class MLevel:MonoBehaviour{
 												CountlyManager.Emit(@"MoreGames_iPhone", 1L);
 												Application.OpenURL(moreGamesiOSURL);
 											}else if(Application.platform == RuntimePlatform.WindowsPlayer){
-												Application.OpenURL(rateiOSURL);
+												Application.OpenURL(moreGamesiOSURL);
 											}else if(Application.platform == RuntimePlatform.WindowsEditor){
-												Application.OpenURL(rateiOSURL);
+												Application.OpenURL(moreGamesiOSURL);
 											}
 											break;
 											
